@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Rotator : MonoBehaviour
+{
+    public Orientation orientation;
+}
