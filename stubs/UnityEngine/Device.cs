@@ -16,7 +16,7 @@ public struct Resolution
 // A display with three sizes, each at more than one refresh rate.
 public static class Screen
 {
-    public static Resolution[] resolutions = new[] { (1280, 720, 60), (1280, 720, 144), (1920, 1080, 60), (1920, 1080, 144), (2560, 1440, 60) }
+    public static Resolution[] resolutions = new[] { (1280, 720, 60), (1280, 720, 144), (1920, 1080, 60), (1920, 1080, 144), (2560, 1440, 60), (2560, 1440, 144) }
         .Select(r => new Resolution { width = r.Item1, height = r.Item2, refreshRate = r.Item3 }).ToArray();
     public static int width, height;
     public static bool fullScreen;
@@ -42,16 +42,10 @@ public static class PlayerPrefs
 
     internal static void Read() => prefs = File.Exists(file) ? File.ReadAllLines(file).Select(l => l.Split('=', 2)).ToDictionary(p => p[0], p => p[1]) : new();
 
-    private static string Get(string _key)
-    {
-        if (prefs == null)
-            Read();
-        return prefs.GetValueOrDefault(_key);
-    }
+    private static string Get(string _key) => prefs.GetValueOrDefault(_key);
 
     private static void Set(string _key, string _value)
     {
-        Get(_key);
         prefs[_key] = _value;
         Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
         File.WriteAllLines(file, prefs.Select(p => p.Key + "=" + p.Value));
