@@ -120,7 +120,9 @@ public static class Physics2D
             {
                 Vector2 velocity = rb.velocity;
                 Move(rb, axis, velocity[axis] * Time.fixedDeltaTime);
-                foreach (var other in boxes.Where(b => box && b.gameObject != rb.gameObject))
+                if (!box)
+                    continue;
+                foreach (var other in boxes.Where(b => b.gameObject != rb.gameObject))
                 {
                     Vector2 distance = rb.transform.position - other.transform.position;
                     // Thinner overlaps are contacts, not hits.
