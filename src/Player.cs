@@ -122,6 +122,7 @@ public class Player : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.R))
         { 
             audioSource.Stop();
+            Time.timeScale = 1f;
 
             if (GameManager.instance != null)
             {

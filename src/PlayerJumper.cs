@@ -77,6 +77,7 @@ public class PlayerJumper : MonoBehaviour
             Application.targetFrameRate = 0;
 
             audioSource.Stop();
+            Time.timeScale = 1f;
 
             if (GameManager.instance != null)
             {

@@ -51,6 +51,7 @@ public class PlayerRoller : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.R))
         {
             audioSource.Stop();
+            Time.timeScale = 1f;
 
             if (GameManager.instance != null)
             {

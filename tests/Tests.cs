@@ -164,9 +164,9 @@ public class Tests
         Assert.Contains(Player.GetComponent<AudioSource>().clip.name, "12345");
         // Only Player clears the bullets in flight.
         Assert.Equal(_level != "Level1", (bool)bullet);
-        Run("key R");
+        Run("key Escape", "key R");
         Assert.False(LevelUI.instance.deathScreen.activeSelf);
-        Assert.Equal((1, 1), (Manager.numberOfDeaths, PlayerPrefs.GetInt("NumberOfDeaths_1")));
+        Assert.Equal((1, 1, 1f), (Manager.numberOfDeaths, PlayerPrefs.GetInt("NumberOfDeaths_1"), Time.timeScale));
     }
 
     [Fact]
