@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 public class DevMenu : MonoBehaviour
 {
     private bool show;
-    private string levelName;
+    private string levelName = "";
     private Vector3 position;
 
     /// <summary>

@@ -387,7 +387,7 @@ public static class GUI
 {
     public static string TextField(Rect _position, string _text)
     {
-        _text = Host.typed ?? _text ?? "";
+        _text = Host.typed ?? _text;
         Host.gui.Add("[" + _text + "]");
         return _text;
     }
