@@ -226,7 +226,7 @@ public class Player : MonoBehaviour
                 break;
             case Orientation.Up:
                 constantForce2D.force = new Vector2(0, -gravity * 2f);
-                targetRotation = Quaternion.Euler(0f, 0f, orientationForce);
+                targetRotation = Quaternion.Euler(0f, 0f, 180f);
                 break;
             case Orientation.Left:
                 constantForce2D.force = new Vector2(gravity, -gravity);
