@@ -253,12 +253,8 @@ public class Player : MonoBehaviour
         if (deathScreen.activeSelf)
             return;
 
-        string path = "DeathSounds/";
-        AudioClip clip;
-
         // Random.Range with ints excludes the upper bound, so clips 1 to 5 are chosen.
-        int index = Random.Range(1, 6);
-        clip = Resources.Load<AudioClip>(path + index.ToString());
+        AudioClip clip = Resources.Load<AudioClip>("DeathSounds/" + Random.Range(1, 6).ToString());
 
         audioSource.clip = clip;
         audioSource.Play();
