@@ -21,15 +21,15 @@ public class SaveUI : MonoBehaviour
         numberOfDeaths = PlayerPrefs.GetInt("NumberOfDeaths_" + id);
         lastSave = PlayerPrefs.GetString("LastSave_" + id);
 
-        bool t = PlayerPrefs.GetString("CurrentLevel_" + id) != "";
+        bool hasSave = currentLevel != "";
 
         SaveID.text = "Save " + id;
-        Deaths.text = (t) ? numberOfDeaths.ToString() : "";
-        LastSave.text = (t) ? lastSave : "";
+        Deaths.text = (hasSave) ? numberOfDeaths.ToString() : "";
+        LastSave.text = (hasSave) ? lastSave : "";
 
-        Create.SetActive(!t);
-        Load.SetActive(t);
-        Delete.SetActive(t);
+        Create.SetActive(!hasSave);
+        Load.SetActive(hasSave);
+        Delete.SetActive(hasSave);
     }
 
     public void CreateSave()
