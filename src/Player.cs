@@ -34,7 +34,7 @@ public class Player : MonoBehaviour
     private float gravity;
     private LayerMask levelLayer;
     private LayerMask rotatorLayer;
-    private Vector2 groundCheckerScale = new Vector3(0.35f, 0.03f);
+    private Vector2 groundCheckerScale = new Vector2(0.35f, 0.03f);
     private Quaternion targetRotation;
     private bool facingRight = true;
 

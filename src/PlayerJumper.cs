@@ -101,7 +101,7 @@ public class PlayerJumper : MonoBehaviour
             if (rb.sharedMaterial != normalPlayer)
             {
                 rb.sharedMaterial = normalPlayer;
-                rb.velocity = new Vector2(0f, 0f);
+                rb.velocity = Vector2.zero;
             }
         }
         else

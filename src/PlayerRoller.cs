@@ -14,7 +14,7 @@ public class PlayerRoller : MonoBehaviour
     private float maxX = 20.25f;
     private float maxY = 20.45f;
     public Vector3 groundOffset = new Vector3(0f, -1.13f);
-    private Vector2 groundCheckerScale = new Vector3(0.65f, 0.075f);
+    private Vector2 groundCheckerScale = new Vector2(0.65f, 0.075f);
 
     [HideInInspector]
     public bool freeze;
@@ -71,7 +71,7 @@ public class PlayerRoller : MonoBehaviour
         // The ground box sits under the ball centre at groundOffset, so it stays below the ball
         // while it rolls.
         bool isGrounded = Physics2D.OverlapBox(transform.position + groundOffset, groundCheckerScale, 0f, groundMask);
-        if (Input.GetKeyDown(KeyCode.Space) & isGrounded)
+        if (Input.GetKeyDown(KeyCode.Space) && isGrounded)
             rb.AddForce(Vector2.up * jumpForce);
     }
 
