@@ -68,7 +68,7 @@ public class LevelUI : MonoBehaviour
             return;
 
         bossHealth.SetActive(true);
-        bossHealthRect.localScale = new Vector3(1, 1, 1);
+        bossHealthRect.localScale = Vector3.one;
         maxHealth = _maxHealth;
     }
 
