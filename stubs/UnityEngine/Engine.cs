@@ -261,7 +261,7 @@ public class Transform : Component
 {
     public Vector3 localPosition;
     public Quaternion localRotation = Quaternion.identity;
-    public Vector3 localScale = new Vector3(1f, 1f, 1f);
+    public Vector3 localScale = Vector3.one;
     internal readonly List<Transform> children = new();
     private Transform parentTransform;
 
